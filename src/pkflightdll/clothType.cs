@@ -1,0 +1,8 @@
+namespace pkflightdll
+{
+	public enum clothType
+	{
+		basic,
+		big
+	}
+}

@@ -1,0 +1,7 @@
+namespace pkflightdll
+{
+	public class levelRecord
+	{
+		public int bestScore;
+	}
+}

@@ -1,0 +1,8 @@
+namespace pkflightdll
+{
+	public struct moveHeroStats
+	{
+		public bool letJump;
+		public bool letFlip;
+	}
+}

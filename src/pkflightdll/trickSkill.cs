@@ -1,0 +1,7 @@
+namespace pkflightdll
+{
+	public class trickSkill
+	{
+		public bool unlocked;
+	}
+}
