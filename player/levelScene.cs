@@ -7,7 +7,7 @@ using UnityStandardAssets.ImageEffects;
 using pkflightdll;
 
 // The level scene built in code with blank placeholder art, and the presses a player makes on it.
-// The hero starts on the ground facing +z. Ahead stands the low block (2 high), which is also the
+// The ground's top is at y = 1. The hero starts on it facing +z. Ahead stands the low block (2 high), which is also the
 // raised platform whose far edge at z = 9 drops onto open ground; to the right (+x) the high block
 // (3.5), to the left (-x) the very high block (4.6), and behind (-z) the horizontal bar.
 public class levelScene {
@@ -101,15 +101,15 @@ public class levelScene {
 		cameraScript._rotY = 90;
 		cameraScript._rotX = 20;
 
-		box("ground", null, new Vector3(0, -0.5f, 0), new Vector3(60, 1, 60));
-		box("platform", null, new Vector3(0, 1, 6), new Vector3(4, 2, 6));
-		box("highBlock", null, new Vector3(6, 1.75f, 0), new Vector3(4, 3.5f, 4));
-		box("veryHighBlock", null, new Vector3(-6, 2.3f, 0), new Vector3(4, 4.6f, 4));
-		GameObject barArea = box("horizontalBarArea", null, new Vector3(0, 2.1f, -4), new Vector3(3, 4.2f, 0.6f));
+		box("ground", null, new Vector3(0, 0.5f, 0), new Vector3(60, 1, 60));
+		box("platform", null, new Vector3(0, 2, 6), new Vector3(4, 2, 6));
+		box("highBlock", null, new Vector3(6, 2.75f, 0), new Vector3(4, 3.5f, 4));
+		box("veryHighBlock", null, new Vector3(-6, 3.3f, 0), new Vector3(4, 4.6f, 4));
+		GameObject barArea = box("horizontalBarArea", null, new Vector3(0, 3.1f, -4), new Vector3(3, 4.2f, 0.6f));
 		barArea.tag = "horizontalBar";
 		barArea.GetComponent<BoxCollider>().isTrigger = true;
 		horizontalBar barScript = barArea.AddComponent<horizontalBar>();
-		barScript.horizontalBarTransf = box("bar", barArea.transform, new Vector3(0, 4, -4), new Vector3(3, 0.1f, 0.1f)).transform;
+		barScript.horizontalBarTransf = box("bar", barArea.transform, new Vector3(0, 5, -4), new Vector3(3, 0.1f, 0.1f)).transform;
 		barScript.isZ = true;
 
 		GameObject sounds = new GameObject("audioEffects", typeof(AudioSource), typeof(audioEffects));
@@ -125,7 +125,7 @@ public class levelScene {
 		GameObject levelObject = new GameObject("levelManager", typeof(levelManager));
 		level = levelObject.GetComponent<levelManager>();
 		level.maxTimer = 120000;
-		level.startInstancePoint = new Vector3(0, 2.39f, 0);
+		level.startInstancePoint = new Vector3(0, 3.39f, 0);
 		level.bloodProjectorsMax = 3;
 		level.levelWaters = new GameObject[0];
 		level.bloodProjectorBasic = new GameObject("bloodProjector");

@@ -63,7 +63,7 @@ public class levelTests {
 		Assert.Same(scene.level.bodyMeshes[0], scene.level.bodys[0].sharedMesh);
 		Vector3 hero = moveHero().transform.position;
 		Assert.Equal(0, hero.z, 3);
-		Assert.Equal(2.39f, hero.y, 2);
+		Assert.Equal(3.39f, hero.y, 2);
 		Assert.Equal("2:00", scene.level.timerText.text);
 		Assert.True(scene.level.timerText.transform.parent.gameObject.activeSelf);
 		Assert.Equal(2200, scene.level.levelCanvasScaler.referenceResolution.x);
@@ -122,7 +122,7 @@ public class levelTests {
 		Assert.Equal(40, scene.cameraScript._rotY, 3);
 		Assert.Equal(25, scene.cameraScript._rotX, 3);
 		Vector3 fromCamera = moveHero().transform.position - scene.cameraScript.transform.position;
-		Assert.Equal(5, fromCamera.magnitude, 2);
+		Assert.Equal(5, Math.Sqrt(fromCamera.x * fromCamera.x + fromCamera.y * fromCamera.y + fromCamera.z * fromCamera.z), 2);
 
 		levelScene inverted = start(inverted: true);
 		inverted.command("drag 100 30");
@@ -164,14 +164,14 @@ public class levelTests {
 		Assert.Equal("locked", scene.jumpButton.state);
 		scene.wait(2);
 		Vector3 hero = moveHero().transform.position;
-		Assert.Equal(4.39f, hero.y, 2);
+		Assert.Equal(5.39f, hero.y, 2);
 		Assert.InRange(hero.z, 2.5f, 3.5f);
 		Assert.Equal("stay", moveHero().state);
 	}
 
 	[Theory]
-	[InlineData(-180, new[] { "highJump", "handUp", "standUp", "stay" }, 5.89f)]
-	[InlineData(180, new[] { "veryHighJump", "handUp0", "handUp", "standUp", "stay" }, 6.99f)]
+	[InlineData(-180, new[] { "highJump", "handUp", "standUp", "stay" }, 6.89f)]
+	[InlineData(180, new[] { "veryHighJump", "handUp0", "handUp", "standUp", "stay" }, 7.99f)]
 	public void higherBlocksClimbThroughHangingAndStandingUp(int turn, string[] stages, float top)
 	{
 		levelScene scene = start();
@@ -197,7 +197,7 @@ public class levelTests {
 		Assert.Equal(-25, Physics.gravity.y);
 		scene.wait(2);
 		Vector3 hero = moveHero().transform.position;
-		Assert.Equal(2.39f, hero.y, 2);
+		Assert.Equal(3.39f, hero.y, 2);
 		Assert.True(hero.z > 9);
 		Assert.Equal("stay", moveHero().state);
 		Assert.Equal(-9.81f, Physics.gravity.y, 3);
@@ -267,11 +267,19 @@ public class levelTests {
 		play(scene, flipUntilOpening);
 		scene.command("touch");
 		Assert.Equal("locked", scene.bigButton.state);
-		scene.wait(2);
+		// While the landing plays, the foot is pulled onto the ground's top at y = 1.
+		float foot = 0;
+		while(flipHero() != null)
+		{
+		foot = flipHero().rightStopaHero.position.y;
+		scene.wait(1 / 60f);
+		}
+		Assert.Equal(1.07f, foot, 1);
+		scene.wait(0.5f);
 
 		Assert.Null(flipHero());
 		Vector3 hero = moveHero().transform.position;
-		Assert.Equal(2.39f, hero.y, 2);
+		Assert.Equal(3.39f, hero.y, 2);
 		Assert.True(hero.z > 10);
 		Assert.Same(moveHero().transform, scene.cameraScript.targetObject);
 		Assert.Equal("unlocked", scene.bigButton.state);
@@ -307,6 +315,19 @@ public class levelTests {
 		Assert.Null(flipHero());
 		Assert.Equal(takeOff, moveHero().transform.position);
 		Assert.Equal("unlocked", scene.bigButton.state);
+	}
+
+	[Fact]
+	public void headFirstContactFallsWithBloodWhereTheHeadHit()
+	{
+		levelScene scene = start();
+		play(scene, toPlatformEdge);
+		play(scene, "flip", "touch", "wait 1.75", "touch", "wait 0.3", "touch", "wait 2");
+
+		Assert.True(scene.level.bloodParticle.isPlaying);
+		Assert.InRange(scene.level.bloodParticle.transform.position.y, 0.9f, 1.5f);
+		Assert.True(scene.level.currentRagdollObject.activeSelf);
+		Assert.Equal(1, globalManager.gameStatistics.falls);
 	}
 
 	[Fact]

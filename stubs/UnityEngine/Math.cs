@@ -15,15 +15,14 @@ namespace UnityEngine
 		public float x, y, z;
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
-		public static Vector3 up { get { return new Vector3(0, 1, 0); } }
-		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
-		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
-		public Vector3 normalized { get { return Normalize(this); } }
+		internal static Vector3 up { get { return new Vector3(0, 1, 0); } }
+		internal float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
+		internal float sqrMagnitude { get { return x * x + y * y + z * z; } }
+		internal Vector3 normalized { get { return Normalize(this); } }
 		public static Vector3 Normalize(Vector3 v) { float m = v.magnitude; return m > 1e-5f ? v / m : zero; }
-		public static Vector3 Cross(Vector3 a, Vector3 b) { return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
-		public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
-		public static Vector3 Min(Vector3 a, Vector3 b) { return new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z)); }
-		public static Vector3 Max(Vector3 a, Vector3 b) { return new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z)); }
+		internal static Vector3 Cross(Vector3 a, Vector3 b) { return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
+		internal static Vector3 Min(Vector3 a, Vector3 b) { return new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z)); }
+		internal static Vector3 Max(Vector3 a, Vector3 b) { return new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z)); }
 		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
 		{
 			Vector3 d = target - current;
@@ -48,9 +47,9 @@ namespace UnityEngine
 	{
 		public float x, y, z, w;
 		public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-		public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
+		internal static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
 
-		public static Quaternion AngleAxis(float angle, Vector3 axis)
+		internal static Quaternion AngleAxis(float angle, Vector3 axis)
 		{
 			Vector3 n = axis.normalized;
 			double h = angle * Math.PI / 360.0;
@@ -92,7 +91,7 @@ namespace UnityEngine
 			return d < 0 ? d + 360f : d;
 		}
 
-		public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
+		internal static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 
 		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
 		{
@@ -107,7 +106,7 @@ namespace UnityEngine
 			return m < 1e-6f ? identity : new Quaternion(x / m, y / m, z / m, w / m);
 		}
 
-		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+		internal static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
 		{
 			Vector3 f = forward.normalized;
 			Vector3 r = Vector3.Cross(upwards, f).normalized;
@@ -160,7 +159,7 @@ namespace UnityEngine
 	{
 		public float r, g, b, a;
 		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		public static Color white { get { return new Color(1, 1, 1, 1); } }
+		internal static Color white { get { return new Color(1, 1, 1, 1); } }
 	}
 
 	public static class Mathf
@@ -168,7 +167,7 @@ namespace UnityEngine
 		public const float Infinity = float.PositiveInfinity;
 		public static float Abs(float f) { return Math.Abs(f); }
 		public static float Floor(float f) { return (float)Math.Floor(f); }
-		public static float Clamp01(float f) { return f < 0 ? 0 : f > 1 ? 1 : f; }
+		internal static float Clamp01(float f) { return f < 0 ? 0 : f > 1 ? 1 : f; }
 	}
 
 	public struct Bounds
@@ -176,7 +175,7 @@ namespace UnityEngine
 		public Vector3 min, max;
 		public Bounds(Vector3 min, Vector3 max) { this.min = min; this.max = max; }
 		public Vector3 center { get { return (min + max) / 2; } }
-		public bool Contains(Vector3 p) { return p.x > min.x && p.x < max.x && p.y > min.y && p.y < max.y && p.z > min.z && p.z < max.z; }
+		internal bool Contains(Vector3 p) { return p.x > min.x && p.x < max.x && p.y > min.y && p.y < max.y && p.z > min.z && p.z < max.z; }
 	}
 
 	public struct Ray
@@ -188,7 +187,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Vector3 point;
-		public float distance;
 		public Collider collider;
 	}
 

@@ -147,7 +147,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 
 		public Vector3 right { get { return rotation * new Vector3(1, 0, 0); } }

@@ -39,7 +39,7 @@ namespace UnityEngine
 				if (t <= maxDistance && t < nearest)
 				{
 					nearest = t;
-					hitInfo = new RaycastHit { point = ray.origin + ray.direction * t, distance = t, collider = c };
+					hitInfo = new RaycastHit { point = ray.origin + ray.direction * t, collider = c };
 				}
 			}
 			return hitInfo.collider != null;
@@ -99,7 +99,7 @@ namespace UnityEngine
 						if (!touching.Contains((own, other)))
 						{
 							Vector3 point = (Vector3.Max(a.min, b.min) + Vector3.Min(a.max, b.max)) / 2;
-							started.Add(new Collision { collider = other, contacts = new[] { new ContactPoint { thisCollider = own, otherCollider = other, point = point } } });
+							started.Add(new Collision { collider = other, contacts = new[] { new ContactPoint { thisCollider = own, point = point } } });
 						}
 					}
 				}
@@ -272,13 +272,11 @@ namespace UnityEngine
 		public Collider collider;
 		public ContactPoint[] contacts;
 		public Transform transform { get { return collider.transform; } }
-		public GameObject gameObject { get { return collider.gameObject; } }
 	}
 
 	public struct ContactPoint
 	{
 		public Collider thisCollider;
-		public Collider otherCollider;
 		public Vector3 point;
 	}
 }
