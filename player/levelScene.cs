@@ -419,11 +419,6 @@ public class levelScene {
 		return target.gameObject.activeInHierarchy && target.state != "locked";
 	}
 
-	static string format(Vector3 v)
-	{
-		return v.ToString();
-	}
-
 	static string text(Transform parent, int child)
 	{
 		return parent.GetChild(child).GetComponent<Text>().text;
@@ -437,15 +432,15 @@ public class levelScene {
 		flipController flipping = UnityEngine.Object.FindObjectOfType<flipController>();
 		if(moving != null)
 		{
-		hero = "move " + format(moving.transform.position) + " " + moving.state;
+		hero = "move " + moving.transform.position + " " + moving.state;
 		}
 		else if(flipping != null)
 		{
-		hero = "flip " + format(flipping.tazHero.position) + " touch " + flipping.numberTouch + (flipping.inFly ? " flying" : "") + (flipping.inFall && !flipping.fail ? " landed" : "");
+		hero = "flip " + flipping.tazHero.position + " touch " + flipping.numberTouch + (flipping.inFly ? " flying" : "") + (flipping.inFall && !flipping.fail ? " landed" : "");
 		}
 		else if(level.currentRagdollObject != null && level.currentRagdollObject.activeInHierarchy)
 		{
-		hero = "ragdoll " + format(level.currentRagdollObject.transform.GetChild(1).position);
+		hero = "ragdoll " + level.currentRagdollObject.transform.GetChild(0).position;
 		}
 		Transform notice = level.notificFlipPanel.transform;
 		Transform combo = level.comboNotificationPanel.transform;

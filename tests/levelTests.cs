@@ -211,6 +211,7 @@ public class levelTests {
 		scene.command("flip");
 		Assert.All(scene.setupButtons, button => Assert.True(button.activeSelf));
 		Assert.False(scene.jumpButton.gameObject.activeInHierarchy);
+		Assert.Same(flipHero().transformPart[1], scene.cameraScript.targetObject);
 		pkflightdll.flipOptions options = flipHero().currentFlipOptions;
 		Assert.Equal(("forward", 180f, false), (options.flipSide, options.startAngle, options.isHandStay));
 		// The side button steps through 0, 180 with handstand, 0 with handstand, then back to 180.
@@ -303,6 +304,7 @@ public class levelTests {
 		scene.wait(1);
 
 		Assert.True(scene.level.currentRagdollObject.activeSelf);
+		Assert.Same(scene.level.currentRagdollObject.transform.GetChild(0), scene.cameraScript.targetObject);
 		Assert.Equal(0, scene.level.combo);
 		Assert.False(scene.level.comboNotificationPanel.activeSelf);
 		Transform notice = scene.level.notificFlipPanel.transform;
