@@ -23,7 +23,8 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in Engine.objects)
 			{
-				if (go.activeInHierarchy && go.GetComponent<T>() != null) { return go.GetComponent<T>(); }
+				T found = go.GetComponent<T>();
+				if (go.activeInHierarchy && found != null) { return found; }
 			}
 			return null;
 		}

@@ -72,7 +72,12 @@ namespace UnityEngine
 		// One physics step: bodies move, are pushed out of what they overlap, and new contacts are told.
 		internal static void Step(float dt)
 		{
-			List<Collider> colliders = Live<Collider>();
+			// Each collider's body, found once for the step.
+			List<(Collider collider, Rigidbody body)> colliders = new List<(Collider, Rigidbody)>();
+			foreach (Collider c in Live<Collider>())
+			{
+				if (!c.isTrigger) { colliders.Add((c, c.attachedRigidbody)); }
+			}
 			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
 			foreach (Rigidbody body in Live<Rigidbody>())
 			{
@@ -85,13 +90,12 @@ namespace UnityEngine
 				if (speed > 0) { t.rotation = Quaternion.AngleAxis(speed * dt * 57.29578f, body.angularVelocity) * t.rotation; }
 
 				List<Collision> started = new List<Collision>();
-				foreach (Collider own in colliders)
+				foreach ((Collider own, Rigidbody ownBody) in colliders)
 				{
-					if (own.isTrigger || own.attachedRigidbody != body) { continue; }
-					foreach (Collider other in colliders)
+					if (ownBody != body) { continue; }
+					foreach ((Collider other, Rigidbody otherBody) in colliders)
 					{
-						Rigidbody otherBody = other.attachedRigidbody;
-						if (other.isTrigger || otherBody == body || (otherBody != null && !otherBody.isKinematic)) { continue; }
+						if (otherBody == body || (otherBody != null && !otherBody.isKinematic)) { continue; }
 						Bounds a = own.bounds, b = other.bounds;
 						if (!Overlap(a, b, contactGap)) { continue; }
 						now.Add((own, other));

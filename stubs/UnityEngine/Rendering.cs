@@ -16,7 +16,8 @@ namespace UnityEngine
 			{
 				foreach (GameObject go in Engine.objects)
 				{
-					if (go.tag == "MainCamera" && go.activeInHierarchy && go.GetComponent<Camera>() != null) { return go.GetComponent<Camera>(); }
+					Camera camera = go.GetComponent<Camera>();
+					if (go.tag == "MainCamera" && go.activeInHierarchy && camera != null) { return camera; }
 				}
 				return null;
 			}
