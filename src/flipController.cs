@@ -336,6 +336,11 @@ public class flipController : MonoBehaviour
     private Vector3 forceVector;
     public void touchTheScreen()
     {
+        // A touch within the frames that the last stage locked (blockLimit) is ignored.
+        if (blockTouch)
+        {
+            return;
+        }
         // A touch during a twist is not lost: inTwist is set here or at stage 3, and the Update
         // twist block applies the next stage once the current half-turn ends.
         if (numberTouch == 4 && !inTwist)

@@ -403,8 +403,10 @@ public class heroMoveController : MonoBehaviour {
 		lookPointTo = new Vector3 (lookPointTo.x, 0, lookPointTo.z);
 		raycast = new Ray (new Vector3 (transform.position.x, transform.position.y - 2.1f, transform.position.z), lookPointTo);
 		if (Physics.Raycast(raycast, out hit, 1.8f)) {
+			stats.letJump = false;
 			if (hit.collider.gameObject.tag != "horizontalBar") {
 				jumpUnlocked = string.Empty;
+				vh = false;
 				float dxz = 0;
 				// The value tested is the height of the block top above the feet, which sit 2.39
 				// below the pivot. Up to 2.6 is low, above 2.6 and up to 4 is high, and above 4

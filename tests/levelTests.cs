@@ -9,7 +9,7 @@ using Xunit;
 // Each test plays the level scene that the player builds, with the player's commands.
 public class levelTests {
 	static readonly string[] toPlatformEdge = { "run", "wait 1.2", "jump", "wait 2", "run", "wait 1.3", "stop" };
-	static readonly string[] flipUntilOpening = { "flip", "touch", "wait 1.75", "touch", "wait 0.1", "touch", "wait 0.25" };
+	static readonly string[] flipUntilOpening = { "flip", "touch", "wait 1.75", "touch", "wait 0.15", "touch", "wait 0.25" };
 
 	static levelScene start(bool free = false, bool inverted = false, bool wide = false, bool tutorial = false)
 	{
@@ -167,6 +167,14 @@ public class levelTests {
 		Assert.Equal(5.39f, hero.y, 2);
 		Assert.InRange(hero.z, 2.5f, 3.5f);
 		Assert.Equal("stay", moveHero().state);
+
+		// Facing the very high block the jump is offered; turned to the platform's corner, where
+		// the hero stands beside its span, it is taken back.
+		levelScene corner = start();
+		play(corner, "drag 108 0", "run", "wait 0.6", "stop", "drag 72 0", "wait 0.2");
+		Assert.Equal("unlocked", corner.jumpButton.state);
+		play(corner, "drag -237 0", "wait 0.2");
+		Assert.Equal("locked", corner.jumpButton.state);
 	}
 
 	[Theory]
@@ -265,8 +273,10 @@ public class levelTests {
 	{
 		levelScene scene = start();
 		play(scene, toPlatformEdge);
-		play(scene, flipUntilOpening);
-		scene.command("touch");
+		// A second touch within the wind-up's lock is ignored.
+		play(scene, "flip", "touch", "touch");
+		Assert.Equal(1, flipHero().numberTouch);
+		play(scene, "wait 1.72", "touch", "wait 0.15", "touch", "wait 0.25", "touch");
 		Assert.Equal("locked", scene.bigButton.state);
 		// While the landing plays, the foot is pulled onto the ground's top at y = 1.
 		float foot = 0;
@@ -311,7 +321,8 @@ public class levelTests {
 		Assert.Equal(("Fall", "- 0:15"), (text(notice, 0), text(notice, 2)));
 		Assert.Equal(1, globalManager.gameStatistics.falls);
 		scene.wait(1.2f);
-		Assert.InRange(before - seconds(scene.level.timerText.text), 16, 17);
+		// 15 s for the fall and two or three ticks of the timer, which runs faster during the flip.
+		Assert.InRange(before - seconds(scene.level.timerText.text), 17, 18);
 
 		scene.wait(1.5f);
 		Assert.Null(flipHero());
@@ -374,7 +385,8 @@ public class levelTests {
 		Assert.False(scene.level.endPage.activeSelf);
 		Assert.False(scene.endPageScript.onPause);
 		Assert.Equal(motion.z, flip.rigidbodyTaz.velocity.z, 2);
-		Assert.Equal(motion.y, flip.rigidbodyTaz.velocity.y, 0);
+		// Less one frame of gravity.
+		Assert.Equal(motion.y, flip.rigidbodyTaz.velocity.y, 0.25);
 		Assert.NotEqual(held, flip.tazHero.position);
 	}
 
