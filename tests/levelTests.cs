@@ -273,7 +273,8 @@ public class levelTests {
 	{
 		levelScene scene = start();
 		play(scene, toPlatformEdge);
-		// A second touch within the wind-up's lock is ignored.
+		// A second touch within the wind-up's lock is ignored; the wait is two frames shorter, so the
+		// jump touch comes at the same frame as in flipUntilOpening.
 		play(scene, "flip", "touch", "touch");
 		Assert.Equal(1, flipHero().numberTouch);
 		play(scene, "wait 1.72", "touch", "wait 0.15", "touch", "wait 0.25", "touch");
